@@ -25,7 +25,8 @@ namespace Facepunch.Steamworks
 
         internal static readonly string User = Environment.UserName;
 
-        readonly List<Leaderboard> leaderboards = new List<Leaderboard>();
+        /// <summary>The boards waiting to be found or to have a score query answered.</summary>
+        internal readonly List<Leaderboard> Pending = new List<Leaderboard>();
 
         /// <summary>The first client made while none is set.</summary>
         public static Client Instance { get; private set; }
@@ -40,16 +41,17 @@ namespace Facepunch.Steamworks
 
         public Leaderboard GetLeaderboard(string name, LeaderboardSortMethod sortMethod, LeaderboardDisplayType displayType)
         {
-            var board = new Leaderboard(name, sortMethod);
-            leaderboards.Add(board);
+            var board = new Leaderboard(this, name, sortMethod);
+            Pending.Add(board);
             return board;
         }
 
         /// <summary>Delivers what is pending: boards become valid and score queries are answered.</summary>
         public void Update()
         {
-            foreach (var board in leaderboards)
+            foreach (var board in Pending)
                 board.Deliver();
+            Pending.Clear();
         }
 
         public void Dispose()
@@ -72,6 +74,7 @@ namespace Facepunch.Steamworks
 
         static readonly Dictionary<string, Dictionary<string, int>> Boards = new Dictionary<string, Dictionary<string, int>>();
 
+        readonly Client client;
         readonly Dictionary<string, int> scores;
         readonly Client.LeaderboardSortMethod sortMethod;
         RequestType request;
@@ -81,8 +84,9 @@ namespace Facepunch.Steamworks
         public bool IsQuerying { get; private set; }
         public Entry[] Results { get; private set; }
 
-        internal Leaderboard(string name, Client.LeaderboardSortMethod sortMethod)
+        internal Leaderboard(Client client, string name, Client.LeaderboardSortMethod sortMethod)
         {
+            this.client = client;
             if (!Boards.TryGetValue(name, out scores))
                 Boards[name] = scores = new Dictionary<string, int>();
             this.sortMethod = sortMethod;
@@ -105,6 +109,7 @@ namespace Facepunch.Steamworks
             this.start = start;
             this.end = end;
             IsQuerying = true;
+            client.Pending.Add(this);
         }
 
         bool Beats(int score, int old) => sortMethod == Client.LeaderboardSortMethod.Descending ? score > old : score < old;
