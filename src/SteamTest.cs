@@ -617,25 +617,19 @@ public class SteamTest : MonoBehaviour
 
     }
     /// <summary>
-    /// Uses its own short-lived Client that is disposed at the end of the using block, separate
-    /// from Client.Instance.
+    /// Uses the one Client.Instance from Start, as only one client may exist at a time.
     /// </summary>
     public void GetClientInt()
     {
-        using (var client = new Client(SteamAppId))
-        {
-            UnityEngine.Debug.Log(client.Stats.GetGlobalInt("playerdeaths").ToString());
-        }
+        UnityEngine.Debug.Log(Client.Instance.Stats.GetGlobalInt("playerdeaths").ToString());
     }
     /// <summary>
-    /// Also creates and disposes a separate Client around the single stat change.
+    /// Adds to the stat on Client.Instance and stores it, so the change reaches Steam.
     /// </summary>
     public void UpdateSUpdateGlobalStatstats()
     {
-        using (var client = new Client(SteamAppId))
-        {
-            client.Stats.Add("playerdeaths", 1);
-        }
+        Client.Instance.Stats.Add("playerdeaths", 1);
+        Client.Instance.Stats.StoreStats();
     }
     /// <summary>
     /// Runs every frame: pumps Steam callbacks first, then checks each threshold once per session

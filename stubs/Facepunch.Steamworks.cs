@@ -1,8 +1,8 @@
 // Stand-in for Facepunch.Steamworks 1.x and, behind it, the Steam client and Steam's servers,
 // which are not rebuilt: only the members the game's scripts call. The signed-in user is the
 // machine's user, who has no friends. What Steam's servers would hold (leaderboards, achievements,
-// stats) is held once for the process, shared by every Client; the achievements the app defines
-// are read from achievements.txt, one id a line.
+// stats) is held once for the process, across the one Client there may be at a time; the
+// achievements the app defines are read from achievements.txt, one id a line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,15 +28,16 @@ namespace Facepunch.Steamworks
         /// <summary>The boards waiting to be found or to have a score query answered.</summary>
         internal readonly List<Leaderboard> Pending = new List<Leaderboard>();
 
-        /// <summary>The first client made while none is set.</summary>
+        /// <summary>The one client there may be at a time.</summary>
         public static Client Instance { get; private set; }
         public Achievements Achievements { get; } = new Achievements();
         public Stats Stats { get; } = new Stats();
 
         public Client(uint appId)
         {
-            if (Instance == null)
-                Instance = this;
+            if (Instance != null)
+                throw new InvalidOperationException("Only one Client may exist at a time");
+            Instance = this;
         }
 
         public Leaderboard GetLeaderboard(string name, LeaderboardSortMethod sortMethod, LeaderboardDisplayType displayType)
@@ -171,17 +172,25 @@ namespace Facepunch.Steamworks
     public class Stats
     {
         static readonly Dictionary<string, long> Totals = new Dictionary<string, long>();
+        readonly Dictionary<string, long> unstored = new Dictionary<string, long>();
 
-        /// <summary>Nothing to upload: what is added is held as Steam's servers hold it.</summary>
-        public bool StoreStats() => true;
-
-        public bool Add(string name, int amount)
+        /// <summary>Uploads what was added since the last store, as Steam's servers hold it.</summary>
+        public bool StoreStats()
         {
-            Totals[name] = GetGlobalInt(name) + amount;
+            foreach (var stat in unstored)
+                Totals[stat.Key] = GetGlobalInt(stat.Key) + stat.Value;
+            unstored.Clear();
             return true;
         }
 
-        /// <summary>The total added so far, by every client.</summary>
+        /// <summary>Held by this client, and lost with it, until StoreStats.</summary>
+        public bool Add(string name, int amount)
+        {
+            unstored[name] = (unstored.TryGetValue(name, out var added) ? added : 0) + amount;
+            return true;
+        }
+
+        /// <summary>The total stored so far, by every client.</summary>
         public long GetGlobalInt(string name) => Totals.TryGetValue(name, out var total) ? total : 0;
     }
 
