@@ -245,36 +245,36 @@ public class SteamTest : MonoBehaviour
         // Names must match the leaderboards defined on Steam, and leaderBoardGlobal builds the
         // same pattern from Dropdown_Leaderboards.load, e.g. load 3 gives
         // "leaderBoard_level3best".
-        leaderBoard_level0best = Client.Instance.GetLeaderboard("leaderBoard_level0best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level1best = Client.Instance.GetLeaderboard("leaderBoard_level1best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level2best = Client.Instance.GetLeaderboard("leaderBoard_level2best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level3best = Client.Instance.GetLeaderboard("leaderBoard_level3best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level4best = Client.Instance.GetLeaderboard("leaderBoard_level4best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level5best = Client.Instance.GetLeaderboard("leaderBoard_level5best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level6best = Client.Instance.GetLeaderboard("leaderBoard_level6best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level7best = Client.Instance.GetLeaderboard("leaderBoard_level7best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level8best = Client.Instance.GetLeaderboard("leaderBoard_level8best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level9best = Client.Instance.GetLeaderboard("leaderBoard_level9best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level10best = Client.Instance.GetLeaderboard("leaderBoard_level10best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level11best = Client.Instance.GetLeaderboard("leaderBoard_level11best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level12best = Client.Instance.GetLeaderboard("leaderBoard_level12best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level13best = Client.Instance.GetLeaderboard("leaderBoard_level13best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level14best = Client.Instance.GetLeaderboard("leaderBoard_level14best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level15best = Client.Instance.GetLeaderboard("leaderBoard_level15best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level16best = Client.Instance.GetLeaderboard("leaderBoard_level16best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level17best = Client.Instance.GetLeaderboard("leaderBoard_level17best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level18best = Client.Instance.GetLeaderboard("leaderBoard_level18best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level19best = Client.Instance.GetLeaderboard("leaderBoard_level19best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level20best = Client.Instance.GetLeaderboard("leaderBoard_level20best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level21best = Client.Instance.GetLeaderboard("leaderBoard_level21best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level22best = Client.Instance.GetLeaderboard("leaderBoard_level22best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level23best = Client.Instance.GetLeaderboard("leaderBoard_level23best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level24best = Client.Instance.GetLeaderboard("leaderBoard_level24best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level25best = Client.Instance.GetLeaderboard("leaderBoard_level25best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level26best = Client.Instance.GetLeaderboard("leaderBoard_level26best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level27best = Client.Instance.GetLeaderboard("leaderBoard_level27best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level28best = Client.Instance.GetLeaderboard("leaderBoard_level28best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
-        leaderBoard_level29best = Client.Instance.GetLeaderboard("leaderBoard_level29best", Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level0best = Client.Instance.GetLeaderboard("leaderBoard_level0best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level1best = Client.Instance.GetLeaderboard("leaderBoard_level1best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level2best = Client.Instance.GetLeaderboard("leaderBoard_level2best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level3best = Client.Instance.GetLeaderboard("leaderBoard_level3best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level4best = Client.Instance.GetLeaderboard("leaderBoard_level4best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level5best = Client.Instance.GetLeaderboard("leaderBoard_level5best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level6best = Client.Instance.GetLeaderboard("leaderBoard_level6best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level7best = Client.Instance.GetLeaderboard("leaderBoard_level7best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level8best = Client.Instance.GetLeaderboard("leaderBoard_level8best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level9best = Client.Instance.GetLeaderboard("leaderBoard_level9best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level10best = Client.Instance.GetLeaderboard("leaderBoard_level10best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level11best = Client.Instance.GetLeaderboard("leaderBoard_level11best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level12best = Client.Instance.GetLeaderboard("leaderBoard_level12best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level13best = Client.Instance.GetLeaderboard("leaderBoard_level13best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level14best = Client.Instance.GetLeaderboard("leaderBoard_level14best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level15best = Client.Instance.GetLeaderboard("leaderBoard_level15best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level16best = Client.Instance.GetLeaderboard("leaderBoard_level16best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level17best = Client.Instance.GetLeaderboard("leaderBoard_level17best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level18best = Client.Instance.GetLeaderboard("leaderBoard_level18best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level19best = Client.Instance.GetLeaderboard("leaderBoard_level19best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level20best = Client.Instance.GetLeaderboard("leaderBoard_level20best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level21best = Client.Instance.GetLeaderboard("leaderBoard_level21best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level22best = Client.Instance.GetLeaderboard("leaderBoard_level22best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level23best = Client.Instance.GetLeaderboard("leaderBoard_level23best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level24best = Client.Instance.GetLeaderboard("leaderBoard_level24best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level25best = Client.Instance.GetLeaderboard("leaderBoard_level25best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level26best = Client.Instance.GetLeaderboard("leaderBoard_level26best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level27best = Client.Instance.GetLeaderboard("leaderBoard_level27best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level28best = Client.Instance.GetLeaderboard("leaderBoard_level28best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        leaderBoard_level29best = Client.Instance.GetLeaderboard("leaderBoard_level29best", Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
 
 
         // Cached for the instance only; the static helpers below read Client.Instance.Achievements
@@ -569,7 +569,7 @@ public class SteamTest : MonoBehaviour
     /// </summary>
     public static void GetLeaderboard(string leaderboard_name, Leaderboard.RequestType request)
     {
-        Leaderboard board = Client.Instance.GetLeaderboard(leaderboard_name, Client.LeaderboardSortMethod.Descending, Client.LeaderboardDisplayType.TimeMilliSeconds);
+        Leaderboard board = Client.Instance.GetLeaderboard(leaderboard_name, Client.LeaderboardSortMethod.Ascending, Client.LeaderboardDisplayType.TimeMilliSeconds);
         Stopwatch sw = Stopwatch.StartNew();
         // Each wait is capped at 10 seconds and then throws, so a caller on the UI path sees an
         // exception rather than a frozen game.

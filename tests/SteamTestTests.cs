@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -77,14 +78,18 @@ public class SteamTestTests : IDisposable
     [Fact]
     public void APublishedBestTimeIsShownInEachLeaderboardView()
     {
+        // Another player's slower time, already on Steam's board: the faster time ranks first.
+        var boards = (Dictionary<string, Dictionary<string, int>>)typeof(Leaderboard).GetField("Boards", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        boards["leaderBoard_level5best"]["rival"] = 90000;
+        string slower = "2.  rival \t 00:01:30.000\n";
         PlayerPrefs.SetString("level5best", "00:01:23.456");
         SteamTest.PublishPlayerScore("level5");
         Dropdown_Leaderboards.load = 5;
 
         manager.leaderBoardGlobal();
-        Assert.Equal(Row("00:01:23.456"), leaderboardData.text);
+        Assert.Equal(Row("00:01:23.456") + slower, leaderboardData.text);
         manager.leaderboardGlobalAroundUser();
-        Assert.Equal(Row("00:01:23.456"), leaderboardData.text);
+        Assert.Equal(Row("00:01:23.456") + slower, leaderboardData.text);
         manager.leaderboardFriends();
         Assert.Equal(Row("00:01:23.456"), leaderboardData.text);
     }
