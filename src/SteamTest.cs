@@ -376,6 +376,9 @@ public class SteamTest : MonoBehaviour
     /// </summary>
     public static void PublishPlayerScore(string levelname)
     {
+        // Without a Steam client Start left every board field null, so nothing is uploaded.
+        if (Client.Instance == null)
+            return;
         // The key is the scene name plus "best", e.g. scene "level4" reads "level4best".
         string unityString = PlayerPrefs.GetString(SceneManager.GetActiveScene().name + "best");
         TimeSpan time;
@@ -387,7 +390,6 @@ public class SteamTest : MonoBehaviour
         int ms = (int)(time.TotalMilliseconds);
         if (levelname.CompareTo("level0") == 0)
         {
-            // Throws if Start returned early, since the board field is still null.
             leaderBoard_level0best.AddScore(false, ms);
 
         }
