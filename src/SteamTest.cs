@@ -628,7 +628,7 @@ public class SteamTest : MonoBehaviour
     /// <summary>
     /// Adds to the stat on Client.Instance and stores it, so the change reaches Steam.
     /// </summary>
-    public void UpdateSUpdateGlobalStatstats()
+    public void UpdateGlobalStats()
     {
         Client.Instance.Stats.Add("playerdeaths", 1);
         Client.Instance.Stats.StoreStats();

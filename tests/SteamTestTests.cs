@@ -144,7 +144,7 @@ public class SteamTestTests : IDisposable
     {
         long before = long.Parse(Logged(manager.GetClientInt));
 
-        manager.UpdateSUpdateGlobalStatstats();
+        manager.UpdateGlobalStats();
 
         Assert.Equal((before + 1) + Environment.NewLine, Logged(manager.GetClientInt));
     }
