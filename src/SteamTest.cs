@@ -602,17 +602,15 @@ public class SteamTest : MonoBehaviour
         }
 
         
-        TextMeshProUGUI output = new TextMeshProUGUI();
-        output = GameObject.Find("Leaderboard data").GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI output = GameObject.Find("Leaderboard data").GetComponent<TextMeshProUGUI>();
         // Cleared before appending so switching between global, nearby and friends views does not
         // mix rows; an empty result leaves the text blank.
         output.text = string.Empty;
         foreach (Leaderboard.Entry score in board.Results)
         {
-            int unityScore = score.Score;
             // Scores are milliseconds, e.g. 83456 is shown as 00:01:23.456; the hh format wraps
             // after 24 hours.
-            TimeSpan time = TimeSpan.FromMilliseconds(unityScore);
+            TimeSpan time = TimeSpan.FromMilliseconds(score.Score);
             output.text += score.GlobalRank + ".  " + score.Name + " \t " + time.ToString(@"hh\:mm\:ss\.fff") + "\n";
         }
 
