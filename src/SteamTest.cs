@@ -298,7 +298,7 @@ public class SteamTest : MonoBehaviour
     public void DebugAchievements()
     {
         var all = Client.Instance.Achievements.All;
-        for (int i = 0; i <= (all.Length - 1); i++)
+        for (int i = 0; i < all.Length; i++)
         {
             UnityEngine.Debug.Log(all[i].Id + " --> " + all[i].State);
 
@@ -311,7 +311,7 @@ public class SteamTest : MonoBehaviour
     public void ResetAllAchievements()
     {
         var all = Client.Instance.Achievements.All;
-        for (int i = 0; i <= (all.Length - 1); i++)
+        for (int i = 0; i < all.Length; i++)
         {
             all[i].Reset();
         }
@@ -319,7 +319,7 @@ public class SteamTest : MonoBehaviour
     public void TriggerAllAchievements()
     {
         var all = Client.Instance.Achievements.All;
-        for (int i = 0; i <= (all.Length - 1); i++)
+        for (int i = 0; i < all.Length; i++)
         {
             all[i].Trigger(true);
         }
@@ -671,7 +671,7 @@ public class SteamTest : MonoBehaviour
             ActivateAchievement("speed32");
 
         }
-        ///pickup awards
+        //pickup awards
         if ((CounterAchievements.numberOfYellowPickups >= 100) && (!pickup100))
         {
             pickup100 = true;
@@ -1304,7 +1304,7 @@ public class SteamTest : MonoBehaviour
             finishlvl30 = true;
             ActivateAchievement("level29finished");
             //purposely have the "finishgame" awrd trigger some ms later
-            System.Threading.Thread.Sleep(10);
+            Thread.Sleep(10);
             ActivateAchievement("finishgame");
 
         }
